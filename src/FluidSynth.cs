@@ -266,6 +266,17 @@ namespace FluidSynthWrapper
         internal unsafe _fluid_audio_driver_t* driver;
         internal unsafe _fluid_synth_t* synth;
 
+        /// <summary>
+        /// Creates the audio driver named by the settings, playing the given synthesizer.
+        /// </summary>
+        /// <param name="settings">Settings to make the driver with</param>
+        /// <param name="synthesizer">Synthesizer to play</param>
+        public unsafe AudioDriver(Settings settings, Synthesizer synthesizer)
+        {
+            synth = synthesizer.synth;
+            driver = FluidSynthWrapperDll.new_fluid_audio_driver(settings.GetSettingsObject(), synth);
+        }
+
         private unsafe void Release()
         {
             FluidSynthWrapperDll.delete_fluid_audio_driver(driver);
@@ -902,6 +913,7 @@ namespace FluidSynthWrapper
      
         public unsafe void PlayEvent(Event ev)
         {
+            FluidSynthWrapperDll.fluid_event_set_dest(ev.GetEventObject(), seqSynthId);
             FluidSynthWrapperDll.fluid_sequencer_send_now(seq, ev.GetEventObject());
         }
 
@@ -909,6 +921,7 @@ namespace FluidSynthWrapper
         {
             // With absolute false, time is counted from the current tick, not from the start of
             // the sequencer.
+            FluidSynthWrapperDll.fluid_event_set_dest(ev.GetEventObject(), seqSynthId);
             FluidSynthWrapperDll.fluid_sequencer_send_at(seq, ev.GetEventObject(), time, absolute ? 1 : 0);
         }
 

@@ -684,10 +684,11 @@ namespace FluidSynthWrapper
             _fluid_synth_t* Synth = synth.synth;
             player = FluidSynthWrapperDll.new_fluid_player(Synth);
 
-            // Only a return value of exactly 1 is accepted as a MIDI file. By this point the
-            // native player has already been created.
+            // Only a return value of exactly 1 is accepted as a MIDI file. The native player has
+            // already been created, so it is released before throwing.
             if (FluidSynthWrapperDll.fluid_is_midifile(InteropHelper.StringToChar(filename)) != 1)
             {
+                Release();
                 throw new Exception("Not a valid MIDI file.");
             }
             FluidSynthWrapperDll.fluid_player_add(player, InteropHelper.StringToChar(filename));

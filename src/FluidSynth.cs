@@ -567,16 +567,13 @@ namespace FluidSynthWrapper
             }
             set
             {
-                double fTemp;
-                double fTemp2;
-                double fTemp3;
-                fTemp3 = FluidSynthWrapperDll.fluid_synth_get_reverb_level(synth);
-                fTemp2 = FluidSynthWrapperDll.fluid_synth_get_reverb_width(synth);
-                fTemp = FluidSynthWrapperDll.fluid_synth_get_reverb_roomsize(synth);
+                double level = FluidSynthWrapperDll.fluid_synth_get_reverb_level(synth);
+                double width = FluidSynthWrapperDll.fluid_synth_get_reverb_width(synth);
+                double roomSize = FluidSynthWrapperDll.fluid_synth_get_reverb_roomsize(synth);
                 // fluid_synth_set_reverb sets room size, damping, width and level together, in
                 // that order. Each reverb setter first reads the other three current values and
                 // passes them back unchanged, so it changes only its own parameter.
-                FluidSynthWrapperDll.fluid_synth_set_reverb(synth, fTemp, value, fTemp2, fTemp3);
+                FluidSynthWrapperDll.fluid_synth_set_reverb(synth, roomSize, value, width, level);
             }
         }
 
@@ -589,13 +586,10 @@ namespace FluidSynthWrapper
             }
             set
             {
-                double fTemp;
-                double fTemp2;
-                double fTemp3;
-                fTemp3 = FluidSynthWrapperDll.fluid_synth_get_reverb_level(synth);
-                fTemp2 = FluidSynthWrapperDll.fluid_synth_get_reverb_width(synth);
-                fTemp = FluidSynthWrapperDll.fluid_synth_get_reverb_damp(synth);
-                FluidSynthWrapperDll.fluid_synth_set_reverb(synth, value, fTemp, fTemp2, fTemp3);
+                double level = FluidSynthWrapperDll.fluid_synth_get_reverb_level(synth);
+                double width = FluidSynthWrapperDll.fluid_synth_get_reverb_width(synth);
+                double damping = FluidSynthWrapperDll.fluid_synth_get_reverb_damp(synth);
+                FluidSynthWrapperDll.fluid_synth_set_reverb(synth, value, damping, width, level);
             }
         }
 
@@ -607,15 +601,10 @@ namespace FluidSynthWrapper
             }
             set
             {
-                double fTemp;
-                double fTemp2;
-                double fTemp3;
-                fTemp3 = FluidSynthWrapperDll.fluid_synth_get_reverb_width(synth);
-                fTemp2 = FluidSynthWrapperDll.fluid_synth_get_reverb_damp(synth);
-                fTemp = FluidSynthWrapperDll.fluid_synth_get_reverb_roomsize(synth);
-                // In this setter fTemp3 holds the width, not the level. The argument order must
-                // stay room size, damping, width, level.
-                FluidSynthWrapperDll.fluid_synth_set_reverb(synth, fTemp, fTemp2, fTemp3, value);
+                double width = FluidSynthWrapperDll.fluid_synth_get_reverb_width(synth);
+                double damping = FluidSynthWrapperDll.fluid_synth_get_reverb_damp(synth);
+                double roomSize = FluidSynthWrapperDll.fluid_synth_get_reverb_roomsize(synth);
+                FluidSynthWrapperDll.fluid_synth_set_reverb(synth, roomSize, damping, width, value);
             }
         }
 
@@ -627,14 +616,10 @@ namespace FluidSynthWrapper
             }
             set
             {
-                double fTemp;
-                double fTemp2;
-                double fTemp3;
-                fTemp3 = FluidSynthWrapperDll.fluid_synth_get_reverb_level(synth);
-                fTemp2 = FluidSynthWrapperDll.fluid_synth_get_reverb_damp(synth);
-                fTemp = FluidSynthWrapperDll.fluid_synth_get_reverb_roomsize(synth);
-                // Here fTemp3 holds the level again. The new width goes in the third position.
-                FluidSynthWrapperDll.fluid_synth_set_reverb(synth, fTemp, fTemp2, value, fTemp3);
+                double level = FluidSynthWrapperDll.fluid_synth_get_reverb_level(synth);
+                double damping = FluidSynthWrapperDll.fluid_synth_get_reverb_damp(synth);
+                double roomSize = FluidSynthWrapperDll.fluid_synth_get_reverb_roomsize(synth);
+                FluidSynthWrapperDll.fluid_synth_set_reverb(synth, roomSize, damping, value, level);
             }
         }
 

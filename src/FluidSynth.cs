@@ -418,9 +418,8 @@ namespace FluidSynthWrapper
             }
             
             /* Load the soundfont */
-            int id;
             // The final argument 1 asks FluidSynth to reset presets on all channels after loading.
-            id = FluidSynthWrapperDll.fluid_synth_sfload(synth, InteropHelper.StringToChar(path), 1);
+            int id = FluidSynthWrapperDll.fluid_synth_sfload(synth, InteropHelper.StringToChar(path), 1);
             
             /* if id == FLUID_FAILED */
             if (id == -1)
@@ -491,16 +490,15 @@ namespace FluidSynthWrapper
             // Allocates 4 bytes per frame, for two channels of 16-bit samples each. For example,
             // length 512 gives 2048 bytes, which hold 1024 shorts. A negative or oversized length
             // makes the uint cast produce a wrong byte count.
-            sbyte* soundArray = (sbyte*)FluidSynthWrapperDll.malloc((uint)(length * 4));
+            void* soundArray = FluidSynthWrapperDll.malloc((uint)(length * 4));
             // Left and right share one buffer, with offsets 0 and 1 and a stride of 2 samples
             // each, so the output is interleaved as L0 R0 L1 R1 and so on.
             FluidSynthWrapperDll.fluid_synth_write_s16(synth, length, soundArray,     
                                           0, 2, soundArray, 1, 2);
-            short[] fill;
             // The short count is two per frame, so length 512 gives 1024 shorts, the same memory
             // as the 2048 bytes allocated above.
             int n = length * 2;
-            fill = new short[n];
+            short[] fill = new short[n];
             Marshal.Copy((IntPtr)soundArray, fill, 0, n);
             // Freed only after Marshal.Copy has copied the samples into the managed array. The
             // returned array never refers to native memory.
@@ -514,17 +512,8 @@ namespace FluidSynthWrapper
         [return: MarshalAs(UnmanagedType.U1)]
         public static unsafe bool IsSoundFont(string filename)
         {
-            int cTemp;
             // The result is true only when fluid_is_soundfont returns exactly 1.
-            if (FluidSynthWrapperDll.fluid_is_soundfont(InteropHelper.StringToChar(filename)) == 1)
-            {
-                cTemp = 1;
-            }
-            else
-            {
-                cTemp = 0;
-            }
-            return cTemp != 0;
+            return FluidSynthWrapperDll.fluid_is_soundfont(InteropHelper.StringToChar(filename)) == 1;
         }
  
   // Properties
@@ -666,8 +655,7 @@ namespace FluidSynthWrapper
         /// <param name="filename">MIDI file to play</param>
         public unsafe Player(Synthesizer synth, string filename)
         {
-            _fluid_synth_t* Synth = synth.synth;
-            player = FluidSynthWrapperDll.new_fluid_player(Synth);
+            player = FluidSynthWrapperDll.new_fluid_player(synth.synth);
 
             // Only a return value of exactly 1 is accepted as a MIDI file. The native player has
             // already been created, so it is released before throwing.
@@ -891,10 +879,9 @@ namespace FluidSynthWrapper
 
         public unsafe void AddSynthesizer(Synthesizer synth)
         {
-            _fluid_synth_t* Synth = synth.synth;
             // SendNoteOn sends to this id. Until this method has run, seqSynthId is still 0, its
             // default value.
-            seqSynthId = FluidSynthWrapperDll.fluid_sequencer_register_fluidsynth(seq, Synth);
+            seqSynthId = FluidSynthWrapperDll.fluid_sequencer_register_fluidsynth(seq, synth.synth);
         }
      
         public unsafe void PlayEvent(Event ev)

@@ -110,19 +110,19 @@ namespace FluidSynthWrapper
         /// Whether the reverb unit is enabled by default (default yes)
         /// </summary>
         public bool SynthReverbActive
-        { [return: MarshalAs(UnmanagedType.U1)] get { return GetBool("synth.reverb.active"); } }
+        { get { return GetBool("synth.reverb.active"); } }
 
         /// <summary>
         /// Whether the chorus unit is enabled by default (default yes)
         /// </summary>
         public bool SynthChorusActive
-        { [return: MarshalAs(UnmanagedType.U1)] get { return GetBool("synth.chorus.active"); } }
+        { get { return GetBool("synth.chorus.active"); } }
 
         /// <summary>
         /// Whether the LADSPA unit is enabled by default (default no)
         /// </summary>
         public bool SynthLadspaActive
-        { [return: MarshalAs(UnmanagedType.U1)] get { return GetBool("synth.ladspa.active"); } }
+        { get { return GetBool("synth.ladspa.active"); } }
 
         /// <summary>
         /// Number of audio groups, individual SoundFont instances (default 1)
@@ -166,13 +166,13 @@ namespace FluidSynthWrapper
         /// Whether to print out a banner and various stats (default no)
         /// </summary>
         public bool SynthVerbose
-        { [return: MarshalAs(UnmanagedType.U1)] get { return GetBool("synth.verbose"); } }
+        { get { return GetBool("synth.verbose"); } }
 
         /// <summary>
         /// Whether to dump all midi and synthesis output to stdout (default no)
         /// </summary>
         public bool SynthDump
-        { [return: MarshalAs(UnmanagedType.U1)] get { return GetBool("synth.dump"); } }
+        { get { return GetBool("synth.dump"); } }
 
         /// <summary>
         /// Name of the audio driver to use for the audio thread (default null)
@@ -237,7 +237,7 @@ namespace FluidSynthWrapper
             return settings;
         }
 
-        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual unsafe void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -293,7 +293,7 @@ namespace FluidSynthWrapper
 
    // Disposal methods
 
-        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual unsafe void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -435,7 +435,7 @@ namespace FluidSynthWrapper
         /// </summary>
         /// <param name="id">SoundFont ID Number</param>
         /// <param name="reset">Should presets be reset on all currently active channels</param>
-        public unsafe void SFontUnload(uint id, [MarshalAs(UnmanagedType.U1)] bool reset)
+        public unsafe void SFontUnload(uint id, bool reset)
         {
             // The bool is passed to native code as 1 or 0.
             FluidSynthWrapperDll.fluid_synth_sfunload(synth, id, reset ? 1 : 0);
@@ -509,7 +509,6 @@ namespace FluidSynthWrapper
   // Static functions
   
   // Make our helper function do the grunt
-        [return: MarshalAs(UnmanagedType.U1)]
         public static unsafe bool IsSoundFont(string filename)
         {
             // The result is true only when fluid_is_soundfont returns exactly 1.
@@ -622,7 +621,7 @@ namespace FluidSynthWrapper
         }
 
    // Destructors (or their C++ counterparts)
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -707,7 +706,7 @@ namespace FluidSynthWrapper
 
    // Destructors (or their C++ counterparts)
 
-        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual unsafe void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -829,7 +828,7 @@ namespace FluidSynthWrapper
            return ev;
         }
 
-        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual unsafe void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -890,7 +889,7 @@ namespace FluidSynthWrapper
             FluidSynthWrapperDll.fluid_sequencer_send_now(seq, ev.GetEventObject());
         }
 
-        public unsafe void PlayEventAt(Event ev, uint time, [MarshalAs(UnmanagedType.U1)] bool absolute)
+        public unsafe void PlayEventAt(Event ev, uint time, bool absolute)
         {
             // With absolute false, time is counted from the current tick, not from the start of
             // the sequencer.
@@ -941,7 +940,7 @@ namespace FluidSynthWrapper
 
    // Destructors (or their C++ counterparts)
 
-        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual unsafe void Dispose(bool disposing)
         {
             if (disposing)
             {

@@ -283,8 +283,6 @@ namespace FluidSynthWrapper
             driver = null;
         }
 
-   //Private destructors (or its C++ counterpart) continue...
-   
         private unsafe void RealDispose()
         {
             FluidSynthWrapperDll.delete_fluid_audio_driver(driver);
@@ -666,8 +664,6 @@ namespace FluidSynthWrapper
             FluidSynthWrapperDll.fluid_player_add(player, InteropHelper.StringToChar(filename));
         }
 
-   //Private destructors (or its C++ counterpart) continue...
-   
         private unsafe void RealDispose()
         {
             FluidSynthWrapperDll.delete_fluid_player(player);
@@ -862,8 +858,6 @@ namespace FluidSynthWrapper
             seq = FluidSynthWrapperDll.new_fluid_sequencer();
         }
 
-   //Private destructors (or its C++ counterpart) continue...
-   
         private unsafe void RealDispose()
         {
             FluidSynthWrapperDll.delete_fluid_sequencer(seq);
